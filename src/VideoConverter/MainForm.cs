@@ -136,7 +136,12 @@ namespace VideoConverter
             public static string getExtByFormat(string Format)
             {
                 string tmp = "";
-
+                // The first pattern of the type's Extension without its '*', e.g. ".mpg" for "mpeg".
+                for (int i = 0; i < mediaTypes.GetLength(0); ++i)
+                {
+                    if (mediaTypes[i].ShortName == Format)
+                        tmp = mediaTypes[i].Extension.Split(';')[0].Substring(1);
+                }
                 return tmp;
             }
 
@@ -236,6 +241,8 @@ namespace VideoConverter
                     // adverts, so the starting advert varies between runs.
                     adIterator = (int)(Utils.time(null) % Aldato.Advertising.m_AdLink.Length);
                 }
+                ShowAd();
+                changeAdTimer.Start();
 
                 formatTypeCbx.SelectedIndex = 0;
                 outputFormatCbx.SelectedIndex = 0;
@@ -1427,6 +1434,10 @@ namespace VideoConverter
             Transcoder.convertFilesList = convertFilesList;
             Transcoder.currentFile = 0;
             Transcoder.registered = registered;
+            Transcoder.stopProcess = false;
+            Transcoder.progressDelegate = staticProgDelInst;
+            Transcoder.messageDelegate = staticMsgDelInst;
+            Transcoder.eventDelegate = staticEventDelInst;
             Transcoder.conversionInProgress = true;
             convertThread.Start();
             // The thread is stored only after Start, on the first entry, which handleEventUI later
@@ -1917,6 +1928,135 @@ namespace VideoConverter
         private void helpBtn3_Click(object sender, System.EventArgs e)
         {
             System.Diagnostics.Process.Start(Application.StartupPath + "\\help.chm");
+        }
+
+        private void addFileBtn_Click(object sender, System.EventArgs e)
+        {
+            if (openFileDlg.ShowDialog() != DialogResult.OK)
+                return;
+            foreach (string file in openFileDlg.FileNames)
+                addFile(file);
+        }
+
+        /// <summary>
+        /// Reads the file with ffprobe, lets the user choose among several video or audio streams,
+        /// and adds it with an output of the first video format (the first audio format when it
+        /// has no video) and that format's defaults.
+        /// </summary>
+        private unsafe void addFile(string file)
+        {
+            ConvertParams cParams = new ConvertParams();
+            FormatInfo* input = cParams.inputFormat;
+            AVStream**[] streams = Transcoder.readFileInfo(file, input);
+            if (streams == null)
+            {
+                MessageBox.Show("Cannot read file " + file + ".");
+                return;
+            }
+            StreamSelectForm streamForm = new StreamSelectForm(streams[0], streams[1], streams[2], input);
+            if (StreamSelectForm.needToShow)
+                streamForm.ShowDialog();
+            streamForm.Dispose();
+
+            sbyte* format = Utils.toNativeString(MediaType.getFirstShortName(input->videoStream >= 0 ? MediaType.TVIDEO : MediaType.TAUDIO));
+            Utils.strcpy_s(cParams.outputFormat->name, 260U, Utils.toNativeString(Utils.changeExtension(file, getFileExtFromFormat(format))));
+            Utils.setOutputFormat(cParams, format);
+            cParams.outputFormat->InputsWidth = input->InputsWidth;
+            cParams.outputFormat->InputsHeight = input->InputsHeight;
+            cParams.outputFormat->AudioChannels = input->AudioChannels;
+            convertFilesList.Add(cParams);
+
+            ListViewItem newItem = new ListViewItem(file);
+            newItem.SubItems.Add(Utils.toManagedString(input->Format));
+            newItem.SubItems.Add(input->InputsWidth + "x" + input->InputsHeight);
+            newItem.SubItems.Add(Int64ToSizeStr(new FileInfo(file).Length));
+            newItem.SubItems.Add((input->video_bitrate / 1000) + " Kbps");
+            newItem.SubItems.Add((input->audio_bitrate / 1000) + " Kbps");
+            newItem.ToolTipText = file;
+            MediaType mt = MediaType.getTypeByName(Utils.toManagedString(input->Format));
+            // An unrecognised format is shown with the first video type's icon, as in the output list.
+            if (mt == null)
+                mt = MediaType.getTypeByName(MediaType.getFirstShortName(MediaType.TVIDEO));
+            newItem.StateImageIndex = mt.Type;
+            inputFilesLst.Items.Add(newItem);
+            continueBtn.Enabled = true;
+        }
+
+        private void playBtn_Click(object sender, System.EventArgs e)
+        {
+            System.Diagnostics.Process.Start(inputFilesLst.SelectedItems[0].Text);
+        }
+
+        /// <summary>
+        /// A click on a finished row (the play icon) opens its output file.
+        /// </summary>
+        private void conversionFilesLst_Click(object sender, System.EventArgs e)
+        {
+            if (conversionFilesLst.SelectedItems.Count > 0 && conversionFilesLst.SelectedItems[0].StateImageIndex == 1)
+                System.Diagnostics.Process.Start(conversionFilesLst.SelectedItems[0].Text);
+        }
+
+        private unsafe string getFileExtFromFormat(sbyte* format)
+        {
+            return MediaType.getExtByFormat(new string(format));
+        }
+
+        private string IntToTimeStr(int seconds)
+        {
+            return string.Format("{0:00}:{1:00}:{2:00}", seconds / 3600, seconds / 60 % 60, seconds % 60);
+        }
+
+        private void widthTbx_TextChanged(object sender, System.EventArgs e)
+        {
+            sizeChanged(widthTbx, heightTbx);
+        }
+
+        private void heightTbx_TextChanged(object sender, System.EventArgs e)
+        {
+            sizeChanged(heightTbx, widthTbx);
+        }
+
+        /// <summary>
+        /// Writes the typed width or height to the selected file's output; with Proportional
+        /// checked the other box follows the input's aspect, rounded to an even number.
+        /// aspect_return stops the other box from sending the change back.
+        /// </summary>
+        private unsafe void sizeChanged(TextBox changed, TextBox other)
+        {
+            int value;
+            ConvertParams cParams = findParamsInList("");
+            if (cParams == null || !int.TryParse(changed.Text, out value))
+                return;
+            if (changed == widthTbx)
+                cParams.outputFormat->InputsWidth = value;
+            else
+                cParams.outputFormat->InputsHeight = value;
+            if (proportionalChck.Checked && aspect_return && cParams.inputFormat->InputsHeight > 0)
+            {
+                aspect_ratio = (float)cParams.inputFormat->InputsWidth / (float)cParams.inputFormat->InputsHeight;
+                int follow = (int)Math.Round(changed == widthTbx ? value / aspect_ratio : value * aspect_ratio);
+                aspect_return = false;
+                other.Text = Convert.ToString(follow + follow % 2);
+                aspect_return = true;
+            }
+        }
+
+        private void changeAdTimer_Tick(object sender, System.EventArgs e)
+        {
+            ShowAd();
+        }
+
+        private void productAd_LinkClicked(object sender, System.Windows.Forms.LinkLabelLinkClickedEventArgs e)
+        {
+            System.Diagnostics.Process.Start(Aldato.Advertising.m_AdLink[adIterator]);
+        }
+
+        /// <summary>
+        /// Opens the maker's site that the label names after its "© ".
+        /// </summary>
+        private void aldatoLink_LinkClicked(object sender, System.Windows.Forms.LinkLabelLinkClickedEventArgs e)
+        {
+            System.Diagnostics.Process.Start("http://" + aldatoLink.Text.Substring(2));
         }
 
         private void removeFileBtn_Click(object sender, System.EventArgs e)

@@ -297,13 +297,13 @@ namespace VideoConverter
 			{
 				// Codec, bitrate and frame rate are written only for video output; audio-only
 				// output zeroes them below.
-				m_formatInfo->vCodec = (int)Module1.pa(Module1.ox(ViewToCodec(vCodecCbx.Text)), 0, 1);
+				m_formatInfo->vCodec = (int)Utils.parseValue(Utils.toNativeString(ViewToCodec(vCodecCbx.Text)), 0, 1);
 				num = Convert.ToInt32(vBitrateCbx.Text);
 				// A non-positive bitrate leaves the earlier value in place; a non-numeric entry
 				// makes Convert.ToInt32 throw.
 				if (num > 0)
 				{
-					m_formatInfo->vBitrate = (long)num;
+					m_formatInfo->transcoded_duration = (long)num;
 				}
 				str = vFramerateCbx.Text.Trim();
 				// Texts longer than two characters are the NTSC rates: "23.976" becomes
@@ -331,15 +331,15 @@ namespace VideoConverter
 			else
 			{
 				m_formatInfo->vCodec = 0;
-				m_formatInfo->vBitrate = 0L;
+				m_formatInfo->transcoded_duration = 0L;
 				m_formatInfo->fBase = 1;
 				m_formatInfo->fRate = 0;
 			}
-			m_formatInfo->aCodec = (int)Module1.pa(Module1.ox(ViewToCodec(aCodecCbx.Text)), 1, 1);
+			m_formatInfo->aCodec = (int)Utils.parseValue(Utils.toNativeString(ViewToCodec(aCodecCbx.Text)), 1, 1);
 			num = Convert.ToInt32(aBitrateCbx.Text);
 			if (num > 0)
 			{
-				m_formatInfo->aBitrate = num;
+				m_formatInfo->audio_bitrate = num;
 			}
 			num = Convert.ToInt32(aSamplerateCbx.Text);
 			if (num > 0)
@@ -359,6 +359,42 @@ namespace VideoConverter
 				int num = combo.Items.Add(value);
 				combo.SelectedIndex = num;
 			}
+		}
+
+		/// <summary>
+		/// Fills the codec boxes with the codecs the output format can hold, and shows the current
+		/// codecs, bitrates, frame rate and sample rate.
+		/// </summary>
+		private unsafe void showParameters(FormatInfo* formatInfo)
+		{
+			int row = Utils.formatRow(Utils.toManagedString(formatInfo->Format));
+			if (row >= 0)
+			{
+				vCodecCbx.Items.AddRange(Utils.formats[row, 2].Split(new char[] { ',' }, StringSplitOptions.RemoveEmptyEntries));
+				aCodecCbx.Items.AddRange(Utils.formats[row, 3].Split(new char[] { ',' }, StringSplitOptions.RemoveEmptyEntries));
+			}
+			setComboValue(vCodecCbx, Utils.codecs[formatInfo->vCodec, 0]);
+			setComboValue(vBitrateCbx, Convert.ToString(formatInfo->transcoded_duration));
+			if (formatInfo->fBase == 1001)
+			{
+				setComboValue(vFramerateCbx, formatInfo->fRate == 24000 ? "23.976" : "29.97");
+			}
+			else
+			{
+				setComboValue(vFramerateCbx, Convert.ToString(formatInfo->fRate));
+			}
+			setComboValue(aCodecCbx, Utils.codecs[formatInfo->aCodec, 0]);
+			setComboValue(aBitrateCbx, Convert.ToString(formatInfo->audio_bitrate));
+			setComboValue(aSamplerateCbx, Convert.ToString(formatInfo->sampleRate));
+			groupBox1.Enabled = m_bIsVideo;
+		}
+
+		/// <summary>
+		/// The id of the codec shown under text, as text for Utils.parseValue.
+		/// </summary>
+		private string ViewToCodec(string text)
+		{
+			return Convert.ToString(Utils.codecId(text));
 		}
 
 		private void cancelBtn_Click(object sender, EventArgs e)

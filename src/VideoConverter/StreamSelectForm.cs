@@ -68,7 +68,7 @@ namespace VideoConverter
 						}
 						// An empty language string leaves the entry as the bare stream index, e.g.
 						// "1" rather than "1 - eng".
-						str = Module1.oy(pAV->language);
+						str = Utils.toManagedString(pAV->language);
 						string str2;
 						if (str.Length != 0)
 						{
@@ -89,7 +89,7 @@ namespace VideoConverter
 						{
 							break;
 						}
-						str = Module1.oy(stream->language);
+						str = Utils.toManagedString(stream->language);
 						if (str.Length != 0)
 						{
 							mImpl = " - " + str;
@@ -117,7 +117,7 @@ namespace VideoConverter
 					{
 						StreamSelectForm.needToShow = true;
 					}
-					this.Text = Module1.pc(new string(formatInfo->m_filename));
+					this.Text = Utils.getFileName(new string(formatInfo->name));
 					flag = true;
 				}
 				finally
@@ -130,6 +130,17 @@ namespace VideoConverter
 					}
 				}
 			}
+		}
+
+		/// <summary>
+		/// Stores the streams chosen in the boxes, by stream index, in the FormatInfo given; a box
+		/// with no streams stores -1.
+		/// </summary>
+		private unsafe void OKBtn_Click(object sender, EventArgs e)
+		{
+			this.m_fi->videoStream = this.videoCbx.SelectedIndex < 0 ? -1 : this.m_vs[this.videoCbx.SelectedIndex]->index;
+			this.m_fi->audioStream = this.audioCbx.SelectedIndex < 0 ? -1 : this.m_as[this.audioCbx.SelectedIndex]->index;
+			base.Close();
 		}
 
 		private void InitializeComponent()
