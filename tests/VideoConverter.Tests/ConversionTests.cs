@@ -1,0 +1,130 @@
+using System;
+using System.Collections.Generic;
+using System.Diagnostics;
+using System.IO;
+using System.Linq;
+using System.Threading;
+using System.Windows.Forms;
+using VideoConverter;
+using Xunit;
+using static Helpers;
+
+public unsafe class ConversionTests
+{
+    List<long[]> progress = new List<long[]>();
+    List<int> events = new List<int>();
+    List<string> messages = new List<string>();
+
+    /// <summary>
+    /// A file read as the Add button reads it, with its output in the tests' folder.
+    /// </summary>
+    ConvertParams Prepare(string input, string format, string output)
+    {
+        ConvertParams cParams = new ConvertParams();
+        Assert.NotNull(Transcoder.readFileInfo(input, cParams.inputFormat));
+        Utils.setOutputFormat(cParams, Utils.toNativeString(format));
+        cParams.outputFormat->InputsWidth = cParams.inputFormat->InputsWidth;
+        cParams.outputFormat->InputsHeight = cParams.inputFormat->InputsHeight;
+        Utils.strcpy_s(cParams.outputFormat->name, 260U, Utils.toNativeString(output));
+        File.Delete(output);
+        Transcoder.convertParams = cParams;
+        Transcoder.stopProcess = false;
+        Transcoder.progressDelegate = (current, duration, time) => progress.Add(new long[] { current, duration, time });
+        Transcoder.eventDelegate = code => events.Add(code);
+        Transcoder.messageDelegate = message => messages.Add(new string(message));
+        return cParams;
+    }
+
+    [Fact]
+    public void DoConvert_WritesTheSettingsAskedAndReportsProgress()
+    {
+        string output = Path.Combine(MediaDir, "out_settings.avi");
+        FormatInfo* settings = Prepare(Video(320, 240), "avi", output).outputFormat;
+        settings->InputsWidth = 160;
+        settings->InputsHeight = 120;
+        settings->fRate = 15;
+        settings->aCodec = Utils.codecId("AC3");
+        settings->sampleRate = 32000;
+        Transcoder.doConvert();
+        Assert.Equal(new[] { 1 }, events);
+        Assert.Contains("codec_name=mpeg4\nwidth=160\nheight=120\nr_frame_rate=15/1\ncodec_name=ac3\nsample_rate=32000", Probe(output));
+        Assert.All(progress, p => Assert.Equal(2000000L, p[1]));
+        Assert.True(progress.Last()[0] >= 1500000);
+
+        // Limited to the input's size, and no video for an audio type.
+        output = Path.Combine(MediaDir, "out_limit.mp4");
+        settings = Prepare(Video(320, 240), "mp4", output).outputFormat;
+        settings->InputsWidth = 640;
+        settings->InputsHeight = 480;
+        settings->limit_video_size = 1;
+        Transcoder.doConvert();
+        Assert.Contains("codec_name=h264\nwidth=320\nheight=240", Probe(output));
+        output = Path.Combine(MediaDir, "out_audio.mp3");
+        Prepare(Video(320, 240), "mp3", output);
+        Transcoder.doConvert();
+        Assert.StartsWith("codec_name=mp3\nsample_rate=44100\n", Probe(output));
+        Assert.DoesNotContain("width=", Probe(output));
+    }
+
+    [Fact]
+    public void DoConvert_FfmpegFailureGivesMinusOne()
+    {
+        Prepare(Video(320, 240), "avi", Path.Combine(MediaDir, "no such folder", "out.avi"));
+        Transcoder.doConvert();
+        Assert.Equal(new[] { -1 }, events);
+        Assert.Single(messages);
+    }
+
+    [Fact]
+    public void DoConvert_StopEndsFfmpegAndGivesOne()
+    {
+        Prepare(Video(320, 240, 60), "mp4", Path.Combine(MediaDir, "out_stopped.mp4"));
+        Transcoder.progressDelegate = (current, duration, time) => { progress.Add(new long[] { current, duration, time }); Transcoder.stopProcess = true; };
+        Stopwatch watch = Stopwatch.StartNew();
+        Transcoder.doConvert();
+        Assert.Equal(new[] { 1 }, events);
+        Assert.Single(progress);
+        Assert.True(watch.Elapsed.TotalSeconds < 5);
+        Assert.Empty(Process.GetProcessesByName("ffmpeg"));
+    }
+
+    [Fact]
+    public void Convert_AllFilesInTurnThenShutsDown()
+    {
+        string log = Path.Combine(MediaDir, "shutdown.log");
+        File.Delete(log);
+        Environment.SetEnvironmentVariable("SHUTDOWN_LOG", log);
+        string video = Video(640, 480), audio = Wav();
+        File.Delete(video.Replace(".mp4", ".avi"));
+        File.Delete(audio.Replace(".wav", ".mp3"));
+        using (MainForm form = NewMainForm())
+        {
+            AddFiles(form, video, audio);
+            Call(form, "continueBtn_Click", form, EventArgs.Empty);
+            Get<CheckBox>(form, "shutdownComputer").Checked = true;
+            try
+            {
+                Call(form, "convertBtn_Click", form, EventArgs.Empty);
+                Assert.Equal(2, Get<TabControl>(form, "mainTab").SelectedIndex);
+                Assert.True(Get<Button>(form, "stopBtn").Enabled);
+                Stopwatch watch = Stopwatch.StartNew();
+                while (Files()[0].convertThread != null && watch.Elapsed.TotalSeconds < 60)
+                {
+                    Application.DoEvents();
+                    Thread.Sleep(20);
+                }
+            }
+            finally
+            {
+                Get<CheckBox>(form, "shutdownComputer").Checked = false;
+            }
+            ListView rows = List(form, "conversionFilesLst");
+            Assert.All(rows.Items.Cast<ListViewItem>(), row => Assert.Equal(new[] { "100%", "00:00:00" }, new[] { row.SubItems[1].Text, row.SubItems[4].Text }));
+            Assert.All(rows.Items.Cast<ListViewItem>(), row => Assert.Equal(1, row.StateImageIndex));
+            Assert.Contains("codec_name=mpeg4\nwidth=640\nheight=480", Probe(video.Replace(".mp4", ".avi")));
+            Assert.StartsWith("codec_name=mp3", Probe(audio.Replace(".wav", ".mp3")));
+            Assert.True(Get<Button>(form, "convertBtn").Enabled);
+            Assert.Equal("/s\n", File.ReadAllText(log));
+        }
+    }
+}
