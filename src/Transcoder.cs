@@ -116,7 +116,8 @@ public unsafe class Transcoder
         FormatInfo* output = convertParams.outputFormat;
         int row = Utils.formatRow(new string(output->Format));
         string args = "-y -nostdin -v error -nostats -progress pipe:1 -i \"" + new string(input->name) + "\"";
-        if (output->vCodec > 0 && input->videoStream >= 0)
+        // Audio types hold no video codec, whatever codec apply-for-all left in vCodec.
+        if (output->vCodec > 0 && input->videoStream >= 0 && Utils.formats[row, 2].Length > 0)
         {
             long bitrate = output->transcoded_duration;
             int width = output->InputsWidth;

@@ -368,11 +368,8 @@ namespace VideoConverter
 		private unsafe void showParameters(FormatInfo* formatInfo)
 		{
 			int row = Utils.formatRow(Utils.toManagedString(formatInfo->Format));
-			if (row >= 0)
-			{
-				vCodecCbx.Items.AddRange(Utils.formats[row, 2].Split(new char[] { ',' }, StringSplitOptions.RemoveEmptyEntries));
-				aCodecCbx.Items.AddRange(Utils.formats[row, 3].Split(new char[] { ',' }, StringSplitOptions.RemoveEmptyEntries));
-			}
+			vCodecCbx.Items.AddRange(Utils.formats[row, 2].Split(new char[] { ',' }, StringSplitOptions.RemoveEmptyEntries));
+			aCodecCbx.Items.AddRange(Utils.formats[row, 3].Split(new char[] { ',' }, StringSplitOptions.RemoveEmptyEntries));
 			setComboValue(vCodecCbx, Utils.codecs[formatInfo->vCodec, 0]);
 			setComboValue(vBitrateCbx, Convert.ToString(formatInfo->transcoded_duration));
 			if (formatInfo->fBase == 1001)

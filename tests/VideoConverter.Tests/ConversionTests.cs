@@ -60,10 +60,11 @@ public unsafe class ConversionTests
         Transcoder.doConvert();
         Assert.Contains("codec_name=h264\nwidth=320\nheight=240", Probe(output));
         output = Path.Combine(MediaDir, "out_audio.mp3");
-        Prepare(Video(320, 240), "mp3", output);
+        Prepare(Video(320, 240), "mp3", output).outputFormat->vCodec = Utils.codecId("MPEG-4");
         Transcoder.doConvert();
         Assert.StartsWith("codec_name=mp3\nsample_rate=44100\n", Probe(output));
         Assert.DoesNotContain("width=", Probe(output));
+        Assert.Equal(new[] { 1, 1, 1 }, events);
     }
 
     [Fact]
@@ -108,7 +109,7 @@ public unsafe class ConversionTests
                 Assert.Equal(2, Get<TabControl>(form, "mainTab").SelectedIndex);
                 Assert.True(Get<Button>(form, "stopBtn").Enabled);
                 Stopwatch watch = Stopwatch.StartNew();
-                while (Files()[0].convertThread != null && watch.Elapsed.TotalSeconds < 60)
+                while (Transcoder.conversionInProgress && watch.Elapsed.TotalSeconds < 60)
                 {
                     Application.DoEvents();
                     Thread.Sleep(20);
