@@ -87,14 +87,14 @@ public unsafe class Transcoder
             streams[type][found.Count] = null;
             if (type == 0 && found.Count > 0)
             {
-                info->videoStream = toInt(found[0], "index");
+                info->videoStream = streams[0][0]->index;
                 info->InputsWidth = toInt(found[0], "width");
                 info->InputsHeight = toInt(found[0], "height");
                 info->video_bitrate = toInt(found[0], "bit_rate");
             }
             else if (type == 1 && found.Count > 0)
             {
-                info->audioStream = toInt(found[0], "index");
+                info->audioStream = streams[1][0]->index;
                 info->audio_bitrate = toInt(found[0], "bit_rate");
             }
         }

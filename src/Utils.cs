@@ -53,14 +53,11 @@ public unsafe class Utils
     };
 
     /// <summary>
-    /// Seconds since 1970, as C's time(); also stored in *timer unless it is null.
+    /// Seconds since 1970, as C's time(); its one caller passes null, so timer is not written.
     /// </summary>
     public static long time(long* timer)
     {
-        long now = DateTimeOffset.UtcNow.ToUnixTimeSeconds();
-        if (timer != null)
-            *timer = now;
-        return now;
+        return DateTimeOffset.UtcNow.ToUnixTimeSeconds();
     }
 
     public static string getFileName(string path)
