@@ -81,7 +81,7 @@ public class StartTests
             OnNextDialog(dialog => { about = string.Join(" ", dialog.Controls.Cast<Control>().Select(c => c.Text)); Click(dialog, "OK"); });
             Message m = Message.Create(form.Handle, 0x0112, (IntPtr)1001, IntPtr.Zero);
             Call(form, "WndProc", m);
-            Assert.Contains("Movie Converter", about);
+            Assert.Contains(form.Text, about);
             Assert.Contains("Version " + MainForm.m_sVersion, about);
 
             Get<CheckBox>(form, "minimizeToTray").Checked = true;
