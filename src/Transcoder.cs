@@ -38,6 +38,17 @@ public unsafe class Transcoder
     }
 
     /// <summary>
+    /// codec when the format's list of codecs holds it, else the list's first (the format's
+    /// default): apply-for-all leaves each file the codecs of its former format. An empty list
+    /// gives 0, no codec.
+    /// </summary>
+    private static int listedCodec(int codec, string list)
+    {
+        string[] names = list.Split(',');
+        return Array.IndexOf(names, Utils.codecs[codec, 0]) >= 0 ? codec : Utils.codecId(names[0]);
+    }
+
+    /// <summary>
     /// Reads file with ffprobe into info: its name, format, the first video stream's size, the
     /// video and audio bitrates, the duration in seconds (AudioChannels) and the first video and
     /// audio stream (-1 for none). Returns its video, audio and subtitle streams as three
@@ -116,8 +127,9 @@ public unsafe class Transcoder
         FormatInfo* output = convertParams.outputFormat;
         int row = Utils.formatRow(new string(output->Format));
         string args = "-y -nostdin -v error -nostats -progress pipe:1 -i \"" + new string(input->name) + "\"";
-        // Audio types hold no video codec, whatever codec apply-for-all left in vCodec.
-        if (output->vCodec > 0 && input->videoStream >= 0 && Utils.formats[row, 2].Length > 0)
+        int vCodec = listedCodec(output->vCodec, Utils.formats[row, 2]);
+        int aCodec = listedCodec(output->aCodec, Utils.formats[row, 3]);
+        if (vCodec > 0 && input->videoStream >= 0)
         {
             long bitrate = output->transcoded_duration;
             int width = output->InputsWidth;
@@ -127,7 +139,7 @@ public unsafe class Transcoder
                 width = input->InputsWidth;
                 height = input->InputsHeight;
             }
-            args += " -map 0:" + input->videoStream + " -c:v " + Utils.codecs[output->vCodec, 1] + " -s " + width + "x" + height;
+            args += " -map 0:" + input->videoStream + " -c:v " + Utils.codecs[vCodec, 1] + " -s " + width + "x" + height;
             if (output->fRate > 0)
                 args += " -r " + output->fRate + "/" + output->fBase;
             if (output->interlace_mode != 0)
@@ -144,9 +156,9 @@ public unsafe class Transcoder
         {
             args += " -vn";
         }
-        if (output->aCodec > 0 && input->audioStream >= 0)
+        if (aCodec > 0 && input->audioStream >= 0)
         {
-            args += " -map 0:" + input->audioStream + " -c:a " + Utils.codecs[output->aCodec, 1] + " -b:a " + output->audio_bitrate;
+            args += " -map 0:" + input->audioStream + " -c:a " + Utils.codecs[aCodec, 1] + " -b:a " + output->audio_bitrate;
             if (output->sampleRate > 0)
                 args += " -ar " + output->sampleRate;
         }

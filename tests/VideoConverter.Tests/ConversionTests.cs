@@ -64,7 +64,16 @@ public unsafe class ConversionTests
         Transcoder.doConvert();
         Assert.StartsWith("codec_name=mp3\nsample_rate=44100\n", Probe(output));
         Assert.DoesNotContain("width=", Probe(output));
-        Assert.Equal(new[] { 1, 1, 1 }, events);
+
+        // Codecs the format doesn't list, as apply-for-all leaves them, give way to its defaults.
+        output = Path.Combine(MediaDir, "out_unlisted.flv");
+        settings = Prepare(Video(320, 240), "flv", output).outputFormat;
+        settings->vCodec = Utils.codecId("MPEG-4");
+        settings->aCodec = Utils.codecId("Vorbis");
+        Transcoder.doConvert();
+        Assert.Contains("codec_name=flv1\nwidth=320", Probe(output));
+        Assert.Contains("codec_name=mp3\nsample_rate=44100", Probe(output));
+        Assert.Equal(new[] { 1, 1, 1, 1 }, events);
     }
 
     [Fact]
