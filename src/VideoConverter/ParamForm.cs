@@ -298,9 +298,9 @@ namespace VideoConverter
 				// Codec, bitrate and frame rate are written only for video output; audio-only
 				// output zeroes them below.
 				m_formatInfo->vCodec = (int)Utils.parseValue(Utils.toNativeString(ViewToCodec(vCodecCbx.Text)), 0, 1);
-				num = Convert.ToInt32(vBitrateCbx.Text);
+				int.TryParse(vBitrateCbx.Text, out num);
 				// A non-positive bitrate leaves the earlier value in place; a non-numeric entry
-				// makes Convert.ToInt32 throw.
+				// counts as 0 and leaves it too.
 				if (num > 0)
 				{
 					m_formatInfo->transcoded_duration = (long)num;

@@ -121,6 +121,15 @@ public unsafe class OutputFilesTests
             Assert.Equal(new long[] { Utils.codecId("MS MPEG-4 v2"), 768000, 30000, 1001, Utils.codecId("AC3"), 192000, 48000 },
                 new long[] { output->vCodec, output->transcoded_duration, output->fRate, output->fBase, output->aCodec, output->audio_bitrate, output->sampleRate });
             Assert.Equal(new[] { "768 Kbps", "192 Kbps" }, Row(form, 0).Skip(4).ToArray());
+
+            // A typed bitrate that is not a number leaves the one stored.
+            OnNextDialog(dialog =>
+            {
+                Get<ComboBox>(dialog, "vBitrateCbx").Text = "fast";
+                Click(dialog, "OK");
+            });
+            Call(form, "paramsBtn_Click", form, EventArgs.Empty);
+            Assert.Equal(768000, output->transcoded_duration);
         }
     }
 
