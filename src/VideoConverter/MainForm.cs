@@ -1317,7 +1317,9 @@ namespace VideoConverter
                     {
                         if(exitRequest)
                             break;
-                        manageControls(true);
+                        // The worker goes on with the next file, so the controls come back only
+                        // after the last one.
+                        manageControls(Transcoder.currentFile >= Transcoder.convertFilesList.Count);
                         MessageBox.Show((IWin32Window)this, "Error occurred while converting.");
                         break;
                     }
@@ -1633,9 +1635,10 @@ namespace VideoConverter
                 case 1: // Output
                     displayOutputFileList();
                     applyForAll.Checked = applyForAllOpt;
-                    // A running conversion is recognised by an enabled Stop button. Convert is
-                    // only re-enabled when files exist and nothing is running.
-                    if (convertFilesList.Count > 0 && !stopBtn.Enabled)
+                    // A running conversion is recognised by an enabled Stop button, or by a stop
+                    // the worker has not finished. Convert is only re-enabled when files exist and
+                    // nothing is running.
+                    if (convertFilesList.Count > 0 && !stopBtn.Enabled && !stopRequest)
                         convertBtn.Enabled = true;
                     break;
                 case 2: // Conversion
@@ -1851,10 +1854,11 @@ namespace VideoConverter
 
         private void stopBtn_Click(object sender, System.EventArgs e)
         {
-            convertBtn.Enabled = true;
+            convertBtn.Enabled = false;
             stopBtn.Enabled = false;
             // Only flags the stop. The worker sees Transcoder.stopProcess, and the stop is
-            // finished in handleEventUI when the file-done event arrives.
+            // finished in handleEventUI when the file-done event arrives; Convert stays off until
+            // then, so no second worker starts beside this one.
             stopRequest = true;
             Transcoder.stopProcess = true;
         }

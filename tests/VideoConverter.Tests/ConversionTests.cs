@@ -99,6 +99,39 @@ public unsafe class ConversionTests
     }
 
     [Fact]
+    public void Convert_StaysOffUntilTheWorkerEnds()
+    {
+        using (MainForm form = NewMainForm())
+        {
+            AddFiles(form, Video(320, 240), Video(320, 240, 60));
+            Call(form, "continueBtn_Click", form, EventArgs.Empty);
+            Utils.strcpy_s(Files()[0].outputFormat->name, 260U, Utils.toNativeString(Path.Combine(MediaDir, "no such folder", "out.avi")));
+            Button convert = Get<Button>(form, "convertBtn"), stop = Get<Button>(form, "stopBtn");
+            bool told = false;
+            OnNextDialog(dialog => { told = true; Click(dialog, "OK"); });
+            Call(form, "convertBtn_Click", form, EventArgs.Empty);
+            Stopwatch watch = Stopwatch.StartNew();
+            while (!told && watch.Elapsed.TotalSeconds < 30)
+                Application.DoEvents();
+            // The error was the first file's: the second is still to come.
+            Assert.Equal(new[] { false, true }, new[] { convert.Enabled, stop.Enabled });
+
+            // Stopped, and back on the Output files tab before the worker has seen the stop.
+            Call(form, "stopBtn_Click", form, EventArgs.Empty);
+            Get<TabControl>(form, "mainTab").SelectedIndex = 1;
+            Assert.False(convert.Enabled);
+            OnNextDialog(dialog => Click(dialog, "OK"));
+            while (!convert.Enabled && watch.Elapsed.TotalSeconds < 60)
+            {
+                Application.DoEvents();
+                Thread.Sleep(20);
+            }
+            Assert.True(convert.Enabled);
+            Assert.Null(Files()[0].convertThread);
+        }
+    }
+
+    [Fact]
     public void Convert_AllFilesInTurnThenShutsDown()
     {
         string log = Path.Combine(MediaDir, "shutdown.log");

@@ -94,20 +94,23 @@ static class Helpers
     /// </summary>
     public static void OnNextDialog(Action<Form> answer)
     {
-        EventHandler idle = null;
-        idle = (sender, e) =>
+        // A timer, not Application.Idle: a modal loop with no input may go idle only once,
+        // before its form is visible.
+        Timer timer = new Timer();
+        timer.Interval = 20;
+        timer.Tick += (sender, e) =>
         {
             foreach (Form form in Application.OpenForms)
             {
                 if (form.Modal && form.Visible)
                 {
-                    Application.Idle -= idle;
+                    timer.Dispose();
                     answer(form);
                     return;
                 }
             }
         };
-        Application.Idle += idle;
+        timer.Start();
     }
 
     public static void Click(Control parent, string text)
