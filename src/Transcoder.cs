@@ -177,7 +177,14 @@ public unsafe class Transcoder
         {
             if (stopProcess)
             {
-                ffmpeg.Kill();
+                try
+                {
+                    ffmpeg.Kill();
+                }
+                catch (InvalidOperationException)
+                {
+                    // ffmpeg has ended since writing the lines still being read.
+                }
                 ffmpeg.WaitForExit();
                 eventDelegate(1);
                 return;
