@@ -1085,11 +1085,15 @@ namespace VideoConverter
                         }
                     }
                 }
-                fStr.Close();
             }
             catch (Exception)
             {
                 MessageBox.Show("Error while loading profiles.");
+            }
+            finally
+            {
+                if (fStr != null)
+                    fStr.Close();
             }
         }
 
@@ -1792,6 +1796,7 @@ namespace VideoConverter
 
                 paramForm = new ParamForm(cParams.outputFormat, decider);
                 paramForm.ShowDialog();
+                paramForm.Dispose();
                 displayOutputFileList();
             }
         }
@@ -2285,7 +2290,7 @@ namespace VideoConverter
             {
                 // Hovering moves the selection to the hovered row, so only one row is ever
                 // selected.
-                for (int inx = 0; inx < conversionFilesLst.SelectedIndices.Count; ++inx)
+                for (int inx = conversionFilesLst.SelectedIndices.Count - 1; inx >= 0; --inx)
                 {
                     int i = conversionFilesLst.SelectedIndices[inx];
                     conversionFilesLst.Items[i].Selected = false;
