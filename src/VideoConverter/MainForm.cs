@@ -1370,6 +1370,9 @@ namespace VideoConverter
                             // convertBtn_Click stores it.
                             Transcoder.convertFilesList[0].convertThread.Abort();
                             Transcoder.convertFilesList[0].convertThread = null;
+                            // The aborted worker never reaches its own reset of this flag, which
+                            // would otherwise keep Remove off.
+                            Transcoder.conversionInProgress = false;
                             manageControls(true);
                             stopRequest = false;
 

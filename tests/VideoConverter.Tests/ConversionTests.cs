@@ -128,6 +128,8 @@ public unsafe class ConversionTests
             }
             Assert.True(convert.Enabled);
             Assert.Null(Files()[0].convertThread);
+            List(form, "inputFilesLst").Items[1].Selected = true;
+            Assert.True(Get<Button>(form, "removeFileBtn").Enabled);
         }
     }
 
