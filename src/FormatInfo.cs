@@ -12,15 +12,15 @@ public unsafe struct FormatInfo
     // The input's format is ffprobe's format name, the output's a short name of MediaType's table.
     public fixed sbyte Format[32];
     public fixed sbyte Codec[32];
-    public int InputsWidth;
-    public int InputsHeight;
+    public int width;
+    public int height;
     // The video bitrate in bit/s.
-    public long transcoded_duration;
+    public long vBitrate;
     // The ceiling of the output video bitrate in bit/s.
     public int video_bitrate;
     public int audio_bitrate;
     // The duration in seconds.
-    public int AudioChannels;
+    public int duration;
     public int limit_video_size;
     public int interlace_mode;
     public int keep_bitrate;

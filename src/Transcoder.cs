@@ -50,7 +50,7 @@ public unsafe class Transcoder
 
     /// <summary>
     /// Reads file with ffprobe into info: its name, format, the first video stream's size, the
-    /// video and audio bitrates, the duration in seconds (AudioChannels) and the first video and
+    /// video and audio bitrates, the duration in seconds and the first video and
     /// audio stream (-1 for none). Returns its video, audio and subtitle streams as three
     /// null-terminated arrays in unmanaged memory, or null when ffprobe cannot read the file.
     /// </summary>
@@ -76,7 +76,7 @@ public unsafe class Transcoder
         sections.RemoveAt(sections.Count - 1);
         Utils.strcpy_s(info->name, 260U, Utils.toNativeString(file));
         Utils.strcpy_s(info->Format, 32U, Utils.toNativeString(format["format_name"]));
-        info->AudioChannels = toInt(format, "duration");
+        info->duration = toInt(format, "duration");
         info->videoStream = -1;
         info->audioStream = -1;
 
@@ -99,8 +99,8 @@ public unsafe class Transcoder
             if (type == 0 && found.Count > 0)
             {
                 info->videoStream = streams[0][0]->index;
-                info->InputsWidth = toInt(found[0], "width");
-                info->InputsHeight = toInt(found[0], "height");
+                info->width = toInt(found[0], "width");
+                info->height = toInt(found[0], "height");
                 info->video_bitrate = toInt(found[0], "bit_rate");
             }
             else if (type == 1 && found.Count > 0)
@@ -131,13 +131,13 @@ public unsafe class Transcoder
         int aCodec = listedCodec(output->aCodec, Utils.formats[row, 3]);
         if (vCodec > 0 && input->videoStream >= 0)
         {
-            long bitrate = output->transcoded_duration;
-            int width = output->InputsWidth;
-            int height = output->InputsHeight;
-            if (output->limit_video_size != 0 && (width > input->InputsWidth || height > input->InputsHeight))
+            long bitrate = output->vBitrate;
+            int width = output->width;
+            int height = output->height;
+            if (output->limit_video_size != 0 && (width > input->width || height > input->height))
             {
-                width = input->InputsWidth;
-                height = input->InputsHeight;
+                width = input->width;
+                height = input->height;
             }
             args += " -map 0:" + input->videoStream + " -c:v " + Utils.codecs[vCodec, 1] + " -s " + width + "x" + height;
             if (output->fRate > 0)
@@ -170,7 +170,7 @@ public unsafe class Transcoder
 
         Process ffmpeg = startTool("ffmpeg", args);
         Stopwatch watch = Stopwatch.StartNew();
-        long duration = input->AudioChannels * 1000000L;
+        long duration = input->duration * 1000000L;
         long position;
         string line;
         while ((line = ffmpeg.StandardOutput.ReadLine()) != null)

@@ -148,7 +148,7 @@ public unsafe class Utils
             return;
         formatInfo->vCodec = codecId(formats[row, 2].Split(',')[0]);
         formatInfo->aCodec = codecId(formats[row, 3].Split(',')[0]);
-        formatInfo->transcoded_duration = Convert.ToInt64(formats[row, 4]);
+        formatInfo->vBitrate = Convert.ToInt64(formats[row, 4]);
         formatInfo->audio_bitrate = Convert.ToInt32(formats[row, 5]);
         formatInfo->fRate = Convert.ToInt32(formats[row, 6]);
         formatInfo->fBase = 1;

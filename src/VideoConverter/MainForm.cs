@@ -1545,14 +1545,14 @@ namespace VideoConverter
                             Utils.toNativeString(Utils.changeExtension(Utils.toManagedString(res.inputFormat->name), getFileExtFromFormat(res.outputFormat->Format)))
                         );
 
-                        res.outputFormat->InputsHeight = tmp.outputFormat->InputsHeight;
-                        res.outputFormat->transcoded_duration = tmp.outputFormat->transcoded_duration;
+                        res.outputFormat->height = tmp.outputFormat->height;
+                        res.outputFormat->vBitrate = tmp.outputFormat->vBitrate;
                         res.outputFormat->limit_video_size = tmp.outputFormat->limit_video_size;
                         res.outputFormat->interlace_mode = tmp.outputFormat->interlace_mode;
                         res.outputFormat->keep_bitrate = tmp.outputFormat->keep_bitrate;
                         res.outputFormat->proportional = tmp.outputFormat->proportional;
 
-                        res.outputFormat->InputsWidth = tmp.outputFormat->InputsWidth;
+                        res.outputFormat->width = tmp.outputFormat->width;
                         
                     }
                 }
@@ -1579,12 +1579,12 @@ namespace VideoConverter
                 ss = Utils.toManagedString(format->name);
                 newItem = new ListViewItem(ss);
                 newItem.SubItems.Add(Utils.toManagedString(format->Format));
-                newItem.SubItems.Add(format->InputsWidth +"x"+ format->InputsHeight);
-                output_size = (format->transcoded_duration * format->AudioChannels) + (format->audio_bitrate * format->AudioChannels); // Est de unde vin calculele estimative
+                newItem.SubItems.Add(format->width +"x"+ format->height);
+                output_size = (format->vBitrate * format->duration) + (format->audio_bitrate * format->duration); // Est de unde vin calculele estimative
                 // The estimate is divided by 8 before formatting because Int64ToSizeStr expects a
                 // byte count.
                 newItem.SubItems.Add(Int64ToSizeStr(output_size/8));
-                newItem.SubItems.Add((format->transcoded_duration / 1000) + " Kbps");
+                newItem.SubItems.Add((format->vBitrate / 1000) + " Kbps");
                 newItem.SubItems.Add((format->audio_bitrate / 1000) + " Kbps");
                 newItem.ToolTipText = ss;
 
@@ -1736,8 +1736,8 @@ namespace VideoConverter
             if (cParams != null)
             {
                 outputFileTxt.Text = Utils.toManagedString(cParams.outputFormat->name);
-                widthTbx.Text = Convert.ToString(cParams.outputFormat->InputsWidth, 10);
-                heightTbx.Text = Convert.ToString(cParams.outputFormat->InputsHeight, 10);
+                widthTbx.Text = Convert.ToString(cParams.outputFormat->width, 10);
+                heightTbx.Text = Convert.ToString(cParams.outputFormat->height, 10);
                 setSelectInputs(new string(cParams.outputFormat->Format));
             }
             changeWork = false;
@@ -1973,14 +1973,14 @@ namespace VideoConverter
             sbyte* format = Utils.toNativeString(MediaType.getFirstShortName(input->videoStream >= 0 ? MediaType.TVIDEO : MediaType.TAUDIO));
             Utils.strcpy_s(cParams.outputFormat->name, 260U, Utils.toNativeString(Utils.changeExtension(file, getFileExtFromFormat(format))));
             Utils.setOutputFormat(cParams, format);
-            cParams.outputFormat->InputsWidth = input->InputsWidth;
-            cParams.outputFormat->InputsHeight = input->InputsHeight;
-            cParams.outputFormat->AudioChannels = input->AudioChannels;
+            cParams.outputFormat->width = input->width;
+            cParams.outputFormat->height = input->height;
+            cParams.outputFormat->duration = input->duration;
             convertFilesList.Add(cParams);
 
             ListViewItem newItem = new ListViewItem(file);
             newItem.SubItems.Add(Utils.toManagedString(input->Format));
-            newItem.SubItems.Add(input->InputsWidth + "x" + input->InputsHeight);
+            newItem.SubItems.Add(input->width + "x" + input->height);
             newItem.SubItems.Add(Int64ToSizeStr(new FileInfo(file).Length));
             newItem.SubItems.Add((input->video_bitrate / 1000) + " Kbps");
             newItem.SubItems.Add((input->audio_bitrate / 1000) + " Kbps");
@@ -2040,12 +2040,12 @@ namespace VideoConverter
             if (cParams == null || !int.TryParse(changed.Text, out value))
                 return;
             if (changed == widthTbx)
-                cParams.outputFormat->InputsWidth = value;
+                cParams.outputFormat->width = value;
             else
-                cParams.outputFormat->InputsHeight = value;
-            if (proportionalChck.Checked && aspect_return && cParams.inputFormat->InputsHeight > 0)
+                cParams.outputFormat->height = value;
+            if (proportionalChck.Checked && aspect_return && cParams.inputFormat->height > 0)
             {
-                aspect_ratio = (float)cParams.inputFormat->InputsWidth / (float)cParams.inputFormat->InputsHeight;
+                aspect_ratio = (float)cParams.inputFormat->width / (float)cParams.inputFormat->height;
                 int follow = (int)Math.Round(changed == widthTbx ? value / aspect_ratio : value * aspect_ratio);
                 aspect_return = false;
                 other.Text = Convert.ToString(follow + follow % 2);
@@ -2179,8 +2179,8 @@ namespace VideoConverter
                 cParams = findParamsInList("");
 
                 // The tag is a comma-separated list. Index 0 is the format, 1 the interlace flag,
-                // 2 and 3 width and height, 4 the value stored in transcoded_duration, 6 the size
-                // limit, 7 the audio bitrate and 8 the video bitrate. Index 5 is not read. The tag
+                // 2 and 3 width and height, 4 the video bitrate, 6 the size limit, 7 the audio
+                // bitrate and 8 the video bitrate's ceiling. Index 5 is not read. The tag
                 // must therefore hold at least nine non-empty fields, since empty entries are
                 // removed before indexing.
                 if (fileInfoStr.Length > 5 && cParams != null)
@@ -2203,8 +2203,8 @@ namespace VideoConverter
                     oW = Convert.ToInt32(arrStr[2]);
                     oH = Convert.ToInt32(arrStr[3]);
 
-                    iW = cParams.inputFormat->InputsWidth;
-                    iH = cParams.inputFormat->InputsHeight;
+                    iW = cParams.inputFormat->width;
+                    iH = cParams.inputFormat->height;
                     // Fits the profile size inside the input's aspect ratio, keeping the profile
                     // side that is the tighter limit. For example, a 640x480 profile (1.33) on a
                     // 1920x1080 input (1.78) keeps width 640 and gives height 1080*640/1920 = 360.
@@ -2227,18 +2227,18 @@ namespace VideoConverter
                         }
                     }
 
-                    cParams.outputFormat->InputsWidth = oW;
-                    cParams.outputFormat->InputsHeight = oH;
+                    cParams.outputFormat->width = oW;
+                    cParams.outputFormat->height = oH;
 
                     // Bitrate V
                     res = Convert.ToInt32(arrStr[4]);
                     // The profile value is a ceiling. A value already set by the user is kept if
                     // it is lower, and it is replaced only when it is unset (zero or less) or
                     // higher than the profile's.
-                    if (cParams.outputFormat->transcoded_duration <= 0 ||
-                        cParams.outputFormat->transcoded_duration > res)
+                    if (cParams.outputFormat->vBitrate <= 0 ||
+                        cParams.outputFormat->vBitrate > res)
                     {
-                        cParams.outputFormat->transcoded_duration = res;
+                        cParams.outputFormat->vBitrate = res;
                     }
 
                     // Limit V
@@ -2259,8 +2259,8 @@ namespace VideoConverter
                         cParams.outputFormat->video_bitrate = res;
                     }
 
-                    widthTbx.Text = Convert.ToString(cParams.outputFormat->InputsWidth, 10);
-                    heightTbx.Text = Convert.ToString(cParams.outputFormat->InputsHeight, 10);
+                    widthTbx.Text = Convert.ToString(cParams.outputFormat->width, 10);
+                    heightTbx.Text = Convert.ToString(cParams.outputFormat->height, 10);
 
                     setSelectInputs(new string(cParams.outputFormat->Format));
 

@@ -303,7 +303,7 @@ namespace VideoConverter
 				// counts as 0 and leaves it too.
 				if (num > 0)
 				{
-					m_formatInfo->transcoded_duration = (long)num;
+					m_formatInfo->vBitrate = (long)num;
 				}
 				str = vFramerateCbx.Text.Trim();
 				// Texts longer than two characters are the NTSC rates: "23.976" becomes
@@ -331,7 +331,7 @@ namespace VideoConverter
 			else
 			{
 				m_formatInfo->vCodec = 0;
-				m_formatInfo->transcoded_duration = 0L;
+				m_formatInfo->vBitrate = 0L;
 				m_formatInfo->fBase = 1;
 				m_formatInfo->fRate = 0;
 			}
@@ -371,7 +371,7 @@ namespace VideoConverter
 			vCodecCbx.Items.AddRange(Utils.formats[row, 2].Split(new char[] { ',' }, StringSplitOptions.RemoveEmptyEntries));
 			aCodecCbx.Items.AddRange(Utils.formats[row, 3].Split(new char[] { ',' }, StringSplitOptions.RemoveEmptyEntries));
 			setComboValue(vCodecCbx, Utils.codecs[formatInfo->vCodec, 0]);
-			setComboValue(vBitrateCbx, Convert.ToString(formatInfo->transcoded_duration));
+			setComboValue(vBitrateCbx, Convert.ToString(formatInfo->vBitrate));
 			if (formatInfo->fBase == 1001)
 			{
 				setComboValue(vFramerateCbx, formatInfo->fRate == 24000 ? "23.976" : "29.97");

@@ -23,8 +23,8 @@ public unsafe class ConversionTests
         ConvertParams cParams = new ConvertParams();
         Assert.NotNull(Transcoder.readFileInfo(input, cParams.inputFormat));
         Utils.setOutputFormat(cParams, Utils.toNativeString(format));
-        cParams.outputFormat->InputsWidth = cParams.inputFormat->InputsWidth;
-        cParams.outputFormat->InputsHeight = cParams.inputFormat->InputsHeight;
+        cParams.outputFormat->width = cParams.inputFormat->width;
+        cParams.outputFormat->height = cParams.inputFormat->height;
         Utils.strcpy_s(cParams.outputFormat->name, 260U, Utils.toNativeString(output));
         File.Delete(output);
         Transcoder.convertParams = cParams;
@@ -40,8 +40,8 @@ public unsafe class ConversionTests
     {
         string output = Path.Combine(MediaDir, "out_settings.avi");
         FormatInfo* settings = Prepare(Video(320, 240), "avi", output).outputFormat;
-        settings->InputsWidth = 160;
-        settings->InputsHeight = 120;
+        settings->width = 160;
+        settings->height = 120;
         settings->fRate = 15;
         settings->aCodec = Utils.codecId("AC3");
         settings->sampleRate = 32000;
@@ -54,8 +54,8 @@ public unsafe class ConversionTests
         // Limited to the input's size, and no video for an audio type.
         output = Path.Combine(MediaDir, "out_limit.mp4");
         settings = Prepare(Video(320, 240), "mp4", output).outputFormat;
-        settings->InputsWidth = 640;
-        settings->InputsHeight = 480;
+        settings->width = 640;
+        settings->height = 480;
         settings->limit_video_size = 1;
         Transcoder.doConvert();
         Assert.Contains("codec_name=h264\nwidth=320\nheight=240", Probe(output));

@@ -27,14 +27,14 @@ public unsafe class InputFilesTests
 
             ConvertParams v = Files()[0], a = Files()[1];
             Assert.Equal(video, new string(v.inputFormat->name));
-            Assert.Equal(2, v.inputFormat->AudioChannels);
+            Assert.Equal(2, v.inputFormat->duration);
             Assert.Equal(0, v.inputFormat->videoStream);
             Assert.Equal(1, v.inputFormat->audioStream);
             Assert.Equal(video.Replace(".mp4", ".avi"), new string(v.outputFormat->name));
             Assert.Equal("avi", new string(v.outputFormat->Format));
             Assert.Equal(Utils.codecId("MPEG-4"), v.outputFormat->vCodec);
-            Assert.Equal(320, v.outputFormat->InputsWidth);
-            Assert.Equal(2, v.outputFormat->AudioChannels);
+            Assert.Equal(320, v.outputFormat->width);
+            Assert.Equal(2, v.outputFormat->duration);
             Assert.Equal(-1, a.inputFormat->videoStream);
             Assert.Equal(audio.Replace(".wav", ".mp3"), new string(a.outputFormat->name));
             Assert.Equal(0, a.outputFormat->vCodec);

@@ -50,7 +50,7 @@ public unsafe class OutputFilesTests
             Assert.Equal(video.Replace(".mp4", ".mp3"), new string(output->name));
             Assert.Equal(video.Replace(".mp4", ".mp3"), Get<TextBox>(form, "outputFileTxt").Text);
             Assert.Equal(new[] { 0, Utils.codecId("MP3"), 128000, 44100 }, new[] { output->vCodec, output->aCodec, output->audio_bitrate, output->sampleRate });
-            Assert.Equal(0L, output->transcoded_duration);
+            Assert.Equal(0L, output->vBitrate);
 
             format.Focus();
             format.SelectedItem = "ogg";
@@ -67,7 +67,7 @@ public unsafe class OutputFilesTests
         {
             ApplyProfile(form, "avi 640x480");
             FormatInfo* wide = Files()[0].outputFormat;
-            Assert.Equal(new long[] { 640, 360, 1000000, 128000, 1200000, 1, 0 }, new long[] { wide->InputsWidth, wide->InputsHeight, wide->transcoded_duration, wide->audio_bitrate, wide->video_bitrate, wide->limit_video_size, wide->interlace_mode });
+            Assert.Equal(new long[] { 640, 360, 1000000, 128000, 1200000, 1, 0 }, new long[] { wide->width, wide->height, wide->vBitrate, wide->audio_bitrate, wide->video_bitrate, wide->limit_video_size, wide->interlace_mode });
             Assert.Equal(new[] { "640x360", "1000 Kbps", "128 Kbps" }, Row(form, 0).Skip(2).Where((s, i) => i != 1).ToArray());
 
             Select(form, 1);
@@ -89,7 +89,7 @@ public unsafe class OutputFilesTests
             Assert.Equal("640", Get<TextBox>(form, "widthTbx").Text);
             Get<CheckBox>(form, "proportionalChck").Checked = false;
             Get<TextBox>(form, "heightTbx").Text = "200";
-            Assert.Equal(new[] { 640, 200 }, new[] { output->InputsWidth, output->InputsHeight });
+            Assert.Equal(new[] { 640, 200 }, new[] { output->width, output->height });
             Call(form, "leaveSize", form, EventArgs.Empty);
             Assert.Equal("640x200", Row(form, 0)[2]);
         }
@@ -119,7 +119,7 @@ public unsafe class OutputFilesTests
             Assert.Equal(new[] { "MPEG-4", "1500000", "25", "MP3", "128000", "44100" }, shown);
             FormatInfo* output = Files()[0].outputFormat;
             Assert.Equal(new long[] { Utils.codecId("MS MPEG-4 v2"), 768000, 30000, 1001, Utils.codecId("AC3"), 192000, 48000 },
-                new long[] { output->vCodec, output->transcoded_duration, output->fRate, output->fBase, output->aCodec, output->audio_bitrate, output->sampleRate });
+                new long[] { output->vCodec, output->vBitrate, output->fRate, output->fBase, output->aCodec, output->audio_bitrate, output->sampleRate });
             Assert.Equal(new[] { "768 Kbps", "192 Kbps" }, Row(form, 0).Skip(4).ToArray());
 
             // A typed bitrate that is not a number leaves the one stored.
@@ -129,7 +129,7 @@ public unsafe class OutputFilesTests
                 Click(dialog, "OK");
             });
             Call(form, "paramsBtn_Click", form, EventArgs.Empty);
-            Assert.Equal(768000, output->transcoded_duration);
+            Assert.Equal(768000, output->vBitrate);
         }
     }
 
