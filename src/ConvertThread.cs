@@ -1,21 +1,14 @@
-using System.Collections.Generic;
-
 public class ConvertThread
 {
   public static void ThreadProc()
   {
-    ConvertParams convertParams = null;
     // Files run strictly one after another on this thread; currentFile is bumped before each
     // conversion so it counts the file now in progress.
-    using (List<ConvertParams>.Enumerator enumerator = Transcoder.convertFilesList.GetEnumerator())
+    foreach (ConvertParams convertParams in Transcoder.convertFilesList)
     {
-      while (enumerator.MoveNext())
-      {
-        convertParams = enumerator.Current;
-        ++Transcoder.currentFile;
-        Transcoder.convertParams = convertParams;
-        Transcoder.doConvert();
-      }
+      ++Transcoder.currentFile;
+      Transcoder.convertParams = convertParams;
+      Transcoder.doConvert();
     }
     // Indexing item 0 assumes the list is non-empty.
     Transcoder.conversionInProgress = false;
