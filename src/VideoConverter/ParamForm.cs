@@ -1,7 +1,6 @@
 using System;
 using System.ComponentModel;
 using System.Drawing;
-using System.Runtime.InteropServices;
 using System.Windows.Forms;
 
 
@@ -49,18 +48,18 @@ namespace VideoConverter
 
 		unsafe public ParamForm(FormatInfo* formatInfo, bool bIsVideo)
 		{
-			bool flag = false;
+			bool constructorSucceeded = false;
 			try
 			{
 				InitializeComponent();
 				m_formatInfo = formatInfo;
 				m_bIsVideo = bIsVideo;
 				showParameters(formatInfo);
-				flag = true;
+				constructorSucceeded = true;
 			}
 			finally
 			{
-				if (!flag)
+				if (!constructorSucceeded)
 				{
 					base.Dispose(true);
 				}
@@ -303,7 +302,7 @@ namespace VideoConverter
 				// counts as 0 and leaves it too.
 				if (num > 0)
 				{
-					m_formatInfo->vBitrate = (long)num;
+					m_formatInfo->vBitrate = num;
 				}
 				str = vFramerateCbx.Text.Trim();
 				// Texts longer than two characters are the NTSC rates: "23.976" becomes
@@ -399,16 +398,15 @@ namespace VideoConverter
 			base.Close();
 		}
 
-		protected override void Dispose([MarshalAs(UnmanagedType.U1)] bool disposing)
+		protected override void Dispose(bool disposing)
 		{
 			if (disposing)
 			{
 				try
 				{
-					Container container = components;
-					if (container != null)
+					if (components != null)
 					{
-						container.Dispose();
+						components.Dispose();
 					}
 				}
 				finally

@@ -1,19 +1,18 @@
 using System;
 using System.ComponentModel;
 using System.Drawing;
-using System.Runtime.InteropServices;
 using System.Windows.Forms;
 namespace VideoConverter
 {
     public partial class StreamSelectForm : Form
     {
-	private unsafe FormatInfo* m_fi;
+	private unsafe FormatInfo* m_formatInfo;
 
-	private unsafe AVStream** m_vs;
+	private unsafe AVStream** m_videoStreams;
 
-	private unsafe AVStream** m_as;
+	private unsafe AVStream** m_audioStreams;
 
-	private unsafe AVStream** m_ss;
+	private unsafe AVStream** m_subtitleStreams;
 
         	private Label label4;
 
@@ -43,10 +42,9 @@ namespace VideoConverter
 			int i;
 			AVStream* pAV;
 			AVStream* stream;
-			string mImpl;
+			string audioSuffix;
 			string str = null;
-			str = null;
-			bool flag = false;
+			bool constructorSucceeded = false;
 			checked
 			{
 				try
@@ -55,9 +53,9 @@ namespace VideoConverter
 					// Reset first so a value left by an earlier file never carries over, since the
 					// flag is static.
 					StreamSelectForm.needToShow = false;
-					this.m_vs = vStream;
-					this.m_as = aStream;
-					this.m_ss = sStream;
+					this.m_videoStreams = vStream;
+					this.m_audioStreams = aStream;
+					this.m_subtitleStreams = sStream;
 					i = 0;
 					while (true)
 					{
@@ -69,16 +67,16 @@ namespace VideoConverter
 						// An empty language string leaves the entry as the bare stream index, e.g.
 						// "1" rather than "1 - eng".
 						str = Utils.toManagedString(pAV->language);
-						string str2;
+						string videoSuffix;
 						if (str.Length != 0)
 						{
-							str2 = " - " + str;
+							videoSuffix = " - " + str;
 						}
 						else
 						{
-							str2 = "";
+							videoSuffix = "";
 						}
-						this.videoCbx.Items.Add(Convert.ToString(pAV->index) + str2);
+						this.videoCbx.Items.Add(Convert.ToString(pAV->index) + videoSuffix);
 						i++;
 					}
 					i = 0;
@@ -92,13 +90,13 @@ namespace VideoConverter
 						str = Utils.toManagedString(stream->language);
 						if (str.Length != 0)
 						{
-							mImpl = " - " + str;
+							audioSuffix = " - " + str;
 						}
 						else
 						{
-							mImpl = "";
+							audioSuffix = "";
 						}
-						this.audioCbx.Items.Add(Convert.ToString(stream->index) + mImpl);
+						this.audioCbx.Items.Add(Convert.ToString(stream->index) + audioSuffix);
 						i++;
 					}
 					// With no streams of a type the box keeps SelectedIndex -1.
@@ -110,7 +108,7 @@ namespace VideoConverter
 					{
 						this.audioCbx.SelectedIndex = 0;
 					}
-					this.m_fi = formatInfo;
+					this.m_formatInfo = formatInfo;
 					// The dialog is worth showing only when some type has a real choice, e.g. two
 					// audio streams; one of each needs no input.
 					if (this.videoCbx.Items.Count > 1 || this.audioCbx.Items.Count > 1)
@@ -118,13 +116,13 @@ namespace VideoConverter
 						StreamSelectForm.needToShow = true;
 					}
 					this.Text = Utils.getFileName(new string(formatInfo->name));
-					flag = true;
+					constructorSucceeded = true;
 				}
 				finally
 				{
 					// Any exception before the end disposes the half-built form before the
 					// exception propagates.
-					if (!flag)
+					if (!constructorSucceeded)
 					{
 						base.Dispose(true);
 					}
@@ -138,8 +136,8 @@ namespace VideoConverter
 		/// </summary>
 		private unsafe void OKBtn_Click(object sender, EventArgs e)
 		{
-			this.m_fi->videoStream = this.videoCbx.SelectedIndex < 0 ? -1 : this.m_vs[this.videoCbx.SelectedIndex]->index;
-			this.m_fi->audioStream = this.audioCbx.SelectedIndex < 0 ? -1 : this.m_as[this.audioCbx.SelectedIndex]->index;
+			this.m_formatInfo->videoStream = this.videoCbx.SelectedIndex < 0 ? -1 : this.m_videoStreams[this.videoCbx.SelectedIndex]->index;
+			this.m_formatInfo->audioStream = this.audioCbx.SelectedIndex < 0 ? -1 : this.m_audioStreams[this.audioCbx.SelectedIndex]->index;
 			base.Close();
 		}
 
@@ -218,16 +216,15 @@ namespace VideoConverter
 			base.PerformLayout();
 		}
 
-		protected override void Dispose([MarshalAs(UnmanagedType.U1)] bool disposing)
+		protected override void Dispose(bool disposing)
         {
             if (disposing)
             {
                 try
                 {
-                    Container container = this.components;
-                    if (container != null)
+                    if (components != null)
                     {
-                        container.Dispose();
+                        components.Dispose();
                     }
                 }
                 finally
