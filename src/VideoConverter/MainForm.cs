@@ -1050,10 +1050,6 @@ namespace VideoConverter
             string[] subNodes;
             StreamReader fStr = null;
 
-            line = null;
-            firstChar = null;
-            subNodes = null;
-            childNode = null;
             try
             {
                 fStr = File.OpenText(Application.StartupPath + "\\profiles.txt");
@@ -1141,8 +1137,6 @@ namespace VideoConverter
         {
             object[] invokeParam;
             DoUpdateProgress uDelegate = null;
-
-            invokeParam = null;
 
             if (this.convertProgress.InvokeRequired)
             {
@@ -1244,8 +1238,8 @@ namespace VideoConverter
             if (currentInt > 0)
             {
                 // Estimated total time for the file, scaled from elapsed time by the fraction
-                // done. For example, 30 s elapsed at 250 of 1000 gives 120 s total, and line 1197
-                // then shows 120 - 30 = 90 s left. The currentInt > 0 test guards the division.
+                // done. For example, 30 s elapsed at 250 of 1000 gives 120 s total, and the time
+                // left below is 120 - 30 = 90 s. The currentInt > 0 test guards the division.
                 conversionFilesLst.Items[Transcoder.currentFile - 1].SubItems[3].Text = IntToTimeStr((int)(timerSecs*endInt/currentInt));
                 // Time left is only written while the file is unfinished, so it never goes
                 // negative.
@@ -1261,8 +1255,6 @@ namespace VideoConverter
         {
             object[] invokeParam;
             DoShowMessage uDelegate = null;
-
-            invokeParam = null;
 
             if (this.InvokeRequired)
             {
@@ -1293,8 +1285,6 @@ namespace VideoConverter
             object[] invokeParam;
             DoHandleEvent uDelegate = null;
 
-            invokeParam = null;
-
             if (this.InvokeRequired)
             {
                 uDelegate = new DoHandleEvent(this.handleEventUI);
@@ -1324,7 +1314,7 @@ namespace VideoConverter
                         // The worker goes on with the next file, so the controls come back only
                         // after the last one.
                         manageControls(Transcoder.currentFile >= Transcoder.convertFilesList.Count);
-                        MessageBox.Show((IWin32Window)this, "Error occurred while converting.");
+                        MessageBox.Show(this, "Error occurred while converting.");
                         break;
                     }
                 case 1:
@@ -1357,7 +1347,7 @@ namespace VideoConverter
                                 }
                                 else
                                 {
-                                    MessageBox.Show((IWin32Window)this, "Conversion complete!");
+                                    MessageBox.Show(this, "Conversion complete!");
                                 }
                                 this.mainTab.SelectedIndex = 2;
                                 showMessageUI("Ready...");
@@ -1365,7 +1355,7 @@ namespace VideoConverter
                         }
                         else
                         { // the process was stopped
-                            MessageBox.Show((IWin32Window)this, "Conversion stopped by user!");
+                            MessageBox.Show(this, "Conversion stopped by user!");
                             // The worker thread is kept on the first list entry, where
                             // convertBtn_Click stores it.
                             Transcoder.convertFilesList[0].convertThread.Abort();
@@ -1465,14 +1455,13 @@ namespace VideoConverter
         private unsafe ConvertParams findParamsInList(string file)
         {
             ConvertParams res = null;
-            string tmp = null;
-            res = null;
+            string name = null;
             if (file.Length > 0)
             {
                 for (int inx = 0; inx < convertFilesList.Count; ++inx)
                 {
-                    tmp = new string(convertFilesList[inx].inputFormat->name);
-                    if (tmp == file)
+                    name = new string(convertFilesList[inx].inputFormat->name);
+                    if (name == file)
                     {
                         res = convertFilesList[inx];
                         break;
@@ -1499,17 +1488,12 @@ namespace VideoConverter
 
         private unsafe void displayOutputFileList()
         {
-            ConvertParams res;
-            ConvertParams tmp = null;
-            res = null;
+            ConvertParams selected = null;
             FormatInfo* format;
             ListViewItem newItem;
             int sel_inx;
             MediaType mt;
-            string ss;
-            ss = null;
-            newItem = null;
-            mt = null;
+            string name;
             sel_inx = 0;
             // changeWork blocks re-entry. Clearing and reselecting the list rows raises
             // SelectedIndexChanged, which would otherwise call back into this method and into
@@ -1524,35 +1508,34 @@ namespace VideoConverter
             // the new extension.
             if (applyForAllOpt)
             {
-                tmp = findParamsInList("");
-                if (tmp != null)
+                selected = findParamsInList("");
+                if (selected != null)
                 {
-                    foreach(ConvertParams i2 in convertFilesList){
-                        res = i2;
-                        if (res == null || res == tmp)
+                    foreach(ConvertParams cParams in convertFilesList){
+                        if (cParams == null || cParams == selected)
                             continue;
-                        res.outputFormat->audio_bitrate = tmp.outputFormat->audio_bitrate;
-                        res.outputFormat->video_bitrate = tmp.outputFormat->video_bitrate;
+                        cParams.outputFormat->audio_bitrate = selected.outputFormat->audio_bitrate;
+                        cParams.outputFormat->video_bitrate = selected.outputFormat->video_bitrate;
 
                         // The length passed to strcpy_s must not exceed the size of the native
                         // buffer being written.
-                        Utils.strcpy_s(res.outputFormat->Format, 32U, tmp.outputFormat->Format);
-                        Utils.strcpy_s(res.outputFormat->Codec, 32U, tmp.outputFormat->Codec);
+                        Utils.strcpy_s(cParams.outputFormat->Format, 32U, selected.outputFormat->Format);
+                        Utils.strcpy_s(cParams.outputFormat->Codec, 32U, selected.outputFormat->Codec);
 
                         Utils.strcpy_s(
-                            res.outputFormat->name,
+                            cParams.outputFormat->name,
                             260U,
-                            Utils.toNativeString(Utils.changeExtension(Utils.toManagedString(res.inputFormat->name), getFileExtFromFormat(res.outputFormat->Format)))
+                            Utils.toNativeString(Utils.changeExtension(Utils.toManagedString(cParams.inputFormat->name), getFileExtFromFormat(cParams.outputFormat->Format)))
                         );
 
-                        res.outputFormat->height = tmp.outputFormat->height;
-                        res.outputFormat->vBitrate = tmp.outputFormat->vBitrate;
-                        res.outputFormat->limit_video_size = tmp.outputFormat->limit_video_size;
-                        res.outputFormat->interlace_mode = tmp.outputFormat->interlace_mode;
-                        res.outputFormat->keep_bitrate = tmp.outputFormat->keep_bitrate;
-                        res.outputFormat->proportional = tmp.outputFormat->proportional;
+                        cParams.outputFormat->height = selected.outputFormat->height;
+                        cParams.outputFormat->vBitrate = selected.outputFormat->vBitrate;
+                        cParams.outputFormat->limit_video_size = selected.outputFormat->limit_video_size;
+                        cParams.outputFormat->interlace_mode = selected.outputFormat->interlace_mode;
+                        cParams.outputFormat->keep_bitrate = selected.outputFormat->keep_bitrate;
+                        cParams.outputFormat->proportional = selected.outputFormat->proportional;
 
-                        res.outputFormat->width = tmp.outputFormat->width;
+                        cParams.outputFormat->width = selected.outputFormat->width;
                         
                     }
                 }
@@ -1573,11 +1556,10 @@ namespace VideoConverter
             }
 
             outputFilesLst.Items.Clear();
-            foreach(ConvertParams i2 in convertFilesList){
-                res = i2;
-                format = res.outputFormat;
-                ss = Utils.toManagedString(format->name);
-                newItem = new ListViewItem(ss);
+            foreach(ConvertParams cParams in convertFilesList){
+                format = cParams.outputFormat;
+                name = Utils.toManagedString(format->name);
+                newItem = new ListViewItem(name);
                 newItem.SubItems.Add(Utils.toManagedString(format->Format));
                 newItem.SubItems.Add(format->width +"x"+ format->height);
                 output_size = (format->vBitrate * format->duration) + (format->audio_bitrate * format->duration); // Est de unde vin calculele estimative
@@ -1586,7 +1568,7 @@ namespace VideoConverter
                 newItem.SubItems.Add(Int64ToSizeStr(output_size/8));
                 newItem.SubItems.Add((format->vBitrate / 1000) + " Kbps");
                 newItem.SubItems.Add((format->audio_bitrate / 1000) + " Kbps");
-                newItem.ToolTipText = ss;
+                newItem.ToolTipText = name;
 
                 mt = MediaType.getTypeByName(new string(format->Format));
                 // An unrecognised format is shown with the first video type's icon.
@@ -1604,7 +1586,7 @@ namespace VideoConverter
 
                 outputFilesLst.Items.Add(newItem);
              }
-            // The guard is released before reselecting, so the selection at 1508 runs
+            // The guard is released before reselecting, so the selection below runs
             // outputFilesLst_SelectedIndexChanged and reloads the editing controls for that row.
             changeWork = false;
 
@@ -1667,7 +1649,7 @@ namespace VideoConverter
                 for (int inx = 0; inx < MediaType.mediaTypes.GetLength(0); ++inx)
                 {
                     if (MediaType.mediaTypes[inx].Type == MediaType.TVIDEO && MediaType.mediaTypes[inx].OutputEnable == true)
-                        this.outputFormatCbx.Items.Add((string)MediaType.mediaTypes[inx].ShortName);
+                        this.outputFormatCbx.Items.Add(MediaType.mediaTypes[inx].ShortName);
                 }
                 outputFormatCbx.SelectedIndex = 0;
                 this.resolutionGrp.Enabled = true;
@@ -1678,7 +1660,7 @@ namespace VideoConverter
                 for (int inx = 0; inx < MediaType.mediaTypes.GetLength(0); ++inx)
                 {
                     if (MediaType.mediaTypes[inx].Type == MediaType.TAUDIO && MediaType.mediaTypes[inx].OutputEnable == true)
-                        this.outputFormatCbx.Items.Add((string)MediaType.mediaTypes[inx].ShortName);
+                        this.outputFormatCbx.Items.Add(MediaType.mediaTypes[inx].ShortName);
                 }
                 outputFormatCbx.SelectedIndex = 0;
                 this.resolutionGrp.Enabled = false;
@@ -1727,7 +1709,6 @@ namespace VideoConverter
                 }
             }
 
-            cParams = null;
             if (selIndex >= 0)
             {
                 cParams = findParamsInList(inputFilesLst.Items[selIndex].Text);
@@ -1785,7 +1766,7 @@ namespace VideoConverter
         private unsafe void paramsBtn_Click(object sender, System.EventArgs e)
         {
             ConvertParams cParams = null;
-            bool decider;
+            bool isVideo;
             ParamForm paramForm = null;
 
             // change video params
@@ -1793,11 +1774,11 @@ namespace VideoConverter
             if (cParams != null)
             {
                 if(formatTypeCbx.SelectedIndex == MediaType.TVIDEO)
-                    decider = true;
+                    isVideo = true;
                 else
-                    decider = false;
+                    isVideo = false;
 
-                paramForm = new ParamForm(cParams.outputFormat, decider);
+                paramForm = new ParamForm(cParams.outputFormat, isVideo);
                 paramForm.ShowDialog();
                 paramForm.Dispose();
                 displayOutputFileList();
@@ -1826,7 +1807,6 @@ namespace VideoConverter
         {
             MediaType mt = null;
             ConvertParams cParams = null;
-            mt = null;
             cParams = findParamsInList("");
             if (cParams != null)
             {
@@ -2045,7 +2025,7 @@ namespace VideoConverter
                 cParams.outputFormat->height = value;
             if (proportionalChck.Checked && aspect_return && cParams.inputFormat->height > 0)
             {
-                aspect_ratio = (float)cParams.inputFormat->width / (float)cParams.inputFormat->height;
+                aspect_ratio = (float)cParams.inputFormat->width / cParams.inputFormat->height;
                 int follow = (int)Math.Round(changed == widthTbx ? value / aspect_ratio : value * aspect_ratio);
                 aspect_return = false;
                 other.Text = Convert.ToString(follow + follow % 2);
@@ -2166,12 +2146,9 @@ namespace VideoConverter
             char[] separators;
             string fileInfoStr = null;
 
-            cParams = null;
-            separators = null;
             int res;
             float iRatio, oRatio;
             separators = new char[] { ',' };
-            arrStr = null;
             if (e.Node.IsSelected == true && e.Node.Tag != null)
             {
                 fileInfoStr = e.Node.Tag.ToString();
@@ -2211,18 +2188,18 @@ namespace VideoConverter
                     // When any dimension is zero or unknown, the profile size is used unchanged.
                     if (oH > 0 && iH > 0 && oW > 0 && iW > 0)
                     {
-                        oRatio = (float)oW / (float)oH;
-                        iRatio = (float)iW / (float)iH;
+                        oRatio = (float)oW / oH;
+                        iRatio = (float)iW / iH;
                         if (oRatio > iRatio)
                         {
-                            oW = (int)((float)iW * (float)oH / (float)iH);
+                            oW = (int)((float)iW * oH / iH);
                             // Rounds an odd result up to the next even number, for example 361
                             // becomes 362, so both output dimensions stay even.
                             oW = oW + oW % 2;
                         }
                         else if (oRatio < iRatio)
                         {
-                            oH = (int)((float)iH * (float)oW / (float)iW);
+                            oH = (int)((float)iH * oW / iW);
                             oH = oH + oH % 2;
                         }
                     }
